@@ -1,0 +1,6 @@
+public enum ButtonDirection
+{
+    NONE,
+    LEFT,
+    RIGHT
+}

@@ -1,0 +1,9 @@
+public enum EquipType
+{
+    Armor,
+    Arm,
+    Hand,
+    Leg,
+    Foot,
+    Helm
+}

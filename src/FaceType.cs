@@ -1,0 +1,6 @@
+public enum FaceType
+{
+    Idle,
+    Surprise,
+    Sleep
+}

@@ -1,0 +1,8 @@
+public enum MapType
+{
+    Normal,
+    Boss,
+    TimeAttack,
+    Defence,
+    Survival
+}
