@@ -15,14 +15,14 @@ namespace UnityEngine
             public MonoBehaviour owner;
             public IEnumerator body;
             public int nextFrame;
-            public float dueTime;
+            public double dueTime;
         }
 
         internal class Invocation
         {
             public MonoBehaviour owner;
             public string methodName;
-            public float dueTime;
+            public double dueTime;
             public float repeatRate;
         }
 
@@ -35,6 +35,9 @@ namespace UnityEngine
         private static HashSet<MonoBehaviour> set_Started = new HashSet<MonoBehaviour>();
 
         public static int frameCount { get; private set; }
+
+        /// <summary>The game time in double precision, so long runs keep their timing.</summary>
+        internal static double clock;
 
         /// <summary>Destroys every object and forgets what was pending, for a new scene.</summary>
         public static void Clear()
@@ -50,9 +53,10 @@ namespace UnityEngine
         public static void Step(float _deltaTime)
         {
             frameCount++;
+            clock += _deltaTime;
             Time.deltaTime = _deltaTime;
-            Time.time += _deltaTime;
-            Time.realtimeSinceStartup += _deltaTime;
+            Time.time = (float)clock;
+            Time.realtimeSinceStartup = (float)clock;
             List<MonoBehaviour> list = new List<MonoBehaviour>();
             foreach (GameObject go in li_GameObject.ToArray())
             {
@@ -71,7 +75,7 @@ namespace UnityEngine
             }
             foreach (Invocation invocation in li_Invoke.ToArray())
             {
-                if (invocation.dueTime > Time.time + 0.0001f || invocation.owner.destroyed)
+                if (invocation.dueTime > clock + 1e-6 || invocation.owner.destroyed)
                     continue;
                 if (invocation.repeatRate < 0f)
                     li_Invoke.Remove(invocation);
@@ -81,7 +85,7 @@ namespace UnityEngine
             }
             foreach (Routine routine in li_Routine.ToArray())
             {
-                if (li_Routine.Contains(routine) && routine.owner.gameObject.activeInHierarchy && frameCount >= routine.nextFrame && Time.time + 0.0001f >= routine.dueTime)
+                if (li_Routine.Contains(routine) && routine.owner.gameObject.activeInHierarchy && frameCount >= routine.nextFrame && clock + 1e-6 >= routine.dueTime)
                 {
                     li_Routine.Remove(routine);
                     Resume(routine);
@@ -100,7 +104,7 @@ namespace UnityEngine
             if (!_routine.body.MoveNext())
                 return;
             _routine.nextFrame = frameCount + 1;
-            _routine.dueTime = _routine.body.Current is WaitForSeconds wait ? Time.time + wait.seconds : 0f;
+            _routine.dueTime = _routine.body.Current is WaitForSeconds wait ? clock + wait.seconds : 0.0;
             li_Routine.Add(_routine);
         }
 

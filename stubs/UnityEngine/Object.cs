@@ -250,12 +250,12 @@ namespace UnityEngine
 
         public void Invoke(string _methodName, float _time)
         {
-            EngineLoop.li_Invoke.Add(new EngineLoop.Invocation { owner = this, methodName = _methodName, dueTime = Time.time + _time, repeatRate = -1f });
+            EngineLoop.li_Invoke.Add(new EngineLoop.Invocation { owner = this, methodName = _methodName, dueTime = EngineLoop.clock + _time, repeatRate = -1f });
         }
 
         public void InvokeRepeating(string _methodName, float _time, float _repeatRate)
         {
-            EngineLoop.li_Invoke.Add(new EngineLoop.Invocation { owner = this, methodName = _methodName, dueTime = Time.time + _time, repeatRate = _repeatRate });
+            EngineLoop.li_Invoke.Add(new EngineLoop.Invocation { owner = this, methodName = _methodName, dueTime = EngineLoop.clock + _time, repeatRate = _repeatRate });
         }
     }
 }
