@@ -51,7 +51,8 @@ public class CharacterJobs
         Character c = NewGame();
         c.ChangeWeapon(Item(210000));
         Assert.Equal(new[] { false, true, false }, c.li_Weapon.ConvertAll(w => w.gameObject.activeSelf));
-        Assert.True(c.anim.IsPlaying("TwoHand_Idle"));
+        Frames(6);
+        Assert.Equal(0.1f, c.anim["TwoHand_Idle"].time, 3);
         Assert.Equal(2 + 1, c.DEF);
 
         c.ChangeArmor(Item(130200));

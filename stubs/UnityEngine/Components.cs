@@ -84,11 +84,6 @@ namespace UnityEngine
             Play(_name);
         }
 
-        public bool IsPlaying(string _name)
-        {
-            return dic_State.ContainsKey(_name) && dic_State[_name].playing;
-        }
-
         internal void Advance(float _deltaTime)
         {
             foreach (AnimationState state in dic_State.Values)

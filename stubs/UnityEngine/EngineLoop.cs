@@ -34,7 +34,7 @@ namespace UnityEngine
 
         private static HashSet<MonoBehaviour> set_Started = new HashSet<MonoBehaviour>();
 
-        public static int frameCount { get; private set; }
+        private static int frameCount;
 
         /// <summary>The game time in double precision, so long runs keep their timing.</summary>
         internal static double clock;
@@ -85,7 +85,7 @@ namespace UnityEngine
             }
             foreach (Routine routine in li_Routine.ToArray())
             {
-                if (li_Routine.Contains(routine) && routine.owner.gameObject.activeInHierarchy && frameCount >= routine.nextFrame && clock + 1e-6 >= routine.dueTime)
+                if (li_Routine.Contains(routine) && !routine.owner.destroyed && routine.owner.gameObject.activeInHierarchy && frameCount >= routine.nextFrame && clock + 1e-6 >= routine.dueTime)
                 {
                     li_Routine.Remove(routine);
                     Resume(routine);

@@ -16,16 +16,6 @@ namespace UnityEngine
 
         public Quaternion localRotation = Quaternion.identity;
 
-        public int childCount
-        {
-            get { return li_Child.Count; }
-        }
-
-        public Transform GetChild(int _index)
-        {
-            return li_Child[_index];
-        }
-
         public void SetParent(Transform _parent)
         {
             parent?.li_Child.Remove(this);

@@ -142,7 +142,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None,
         Z,
         X,
         C,
