@@ -1001,7 +1001,9 @@ public class Character : Singleton<Character>
                 return;
             }
             list.Remove(_data);
+            Singleton<IngameUI_Manager>.Get.CheckQuickSlot(_data);
         }
+        Singleton<IngameUI_Manager>.Get.SetAutoQuickSlot(_data.tableData.itemType);
         Singleton<Popup_Manager>.Get.Ingame.Refresh();
     }
 

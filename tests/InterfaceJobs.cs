@@ -129,7 +129,14 @@ public class InterfaceJobs
     public void InventoryAndStorageStackMoveAndRefuse()
     {
         Character c = NewGame();
-        c.AddItem(400000, 5);
+        c.AddItem(400000, 2);
+        c.UseItem(Item(400000));
+        Assert.Equal("1", UI.slot_HP.lb_Count.text);
+        c.UseItem(Item(400000));
+        Assert.Null(UI.slot_HP.data);
+        c.AddItem(400000, 3);
+        Assert.Equal((Item(400000), "3"), (UI.slot_HP.data, UI.slot_HP.lb_Count.text));
+        c.AddItem(400000, 2);
         c.MoveItem_Storage(Item(400000));
         c.AddItem(400000, 2);
         c.MoveItem_Storage(Item(400000));
