@@ -1,6 +1,6 @@
 using UnityEngine;
 
-/// <summary>The start: loads the tables and texts, then starts the character from the save.</summary>
+/// <summary>The start: loads the tables and texts, then starts the character from the save and shows its items.</summary>
 public class Game_Manager : MonoBehaviour
 {
     private void Start()
@@ -8,5 +8,6 @@ public class Game_Manager : MonoBehaviour
         Singleton<Table_Manager>.Get.LoadTable();
         LM.Load();
         Singleton<Character>.Get.Init();
+        Singleton<Popup_Manager>.Get.Ingame.Refresh();
     }
 }

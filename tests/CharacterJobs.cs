@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 using static Play;
@@ -12,7 +13,9 @@ public class CharacterJobs
         Assert.Equal(1, c.Level);
         Assert.Equal((100, 100), (c.HP, c.STA));
         Assert.Equal((20, 10), (c.MaxInventory, c.MaxStorage));
-        Assert.Equal(20, Singleton<Popup_Manager>.Get.Ingame.li_InventorySlot.Count);
+        List<Slot_Item> slots = Singleton<Popup_Manager>.Get.Ingame.li_InventorySlot;
+        Assert.Equal(20, slots.Count);
+        Assert.Equal(new[] { "Icon_OneHand_0", "Icon_TwoHand_0", "Icon_Bow_0", "Icon_Armor_0", "Icon_Leg_0", "" }, slots.GetRange(0, 6).ConvertAll(r => r.sp_Icon.spriteName));
         Assert.Equal(new Color(1f, 0.86f, 0.74f), Get<SpriteRenderer>("Body").color);
         Assert.Equal("Character/Face_0_Idle", c.sp_Face.sprite.name);
         Assert.Equal("Character/Hair_0", c.sp_Hair.sprite.name);
