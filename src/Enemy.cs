@@ -39,7 +39,7 @@ public class Enemy : MonoBehaviour
         transform.localRotation = (distance > 0f) ? Quaternion.Euler(new Vector3(0f, 180f, 0f)) : Quaternion.identity;
         if (System.Math.Abs(distance) > data.Range)
         {
-            transform.Translate(System.Math.Sign(distance) * data.Speed * Time.deltaTime, 0f, 0f);
+            transform.position += new Vector3(System.Math.Sign(distance) * data.Speed * Time.deltaTime, 0f, 0f);
         }
         else if (Time.time >= nextAttackTime)
         {
