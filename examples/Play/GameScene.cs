@@ -108,6 +108,7 @@ public static class GameScene
         ingameUI.slot_STA = Slot_Item.Create(ingameUI.transform);
         ingameUI.sp_MapObject = Widget<UISprite>(ingameUI.transform, "MapObject");
         ingameUI.lb_RemainTime = Widget<UILabel>(ingameUI.transform, "RemainTime");
+        ingameUI.lb_RemainTime.gameObject.SetActive(false);
         Child(ui, "SceneEffect").AddComponent<SceneEffect>().sp_Blood = Widget<UISprite>(ui, "Blood");
 
         ObjectPool_Manager pool = new GameObject("ObjectPool_Manager").AddComponent<ObjectPool_Manager>();
