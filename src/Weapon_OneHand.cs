@@ -24,11 +24,15 @@ public class Weapon_OneHand : Weapon
                 break;
             case Character.CharacterState.Skill_1:
                 SkillMultiple = 2;
-                // Penetration equals the character's Level only while DEF exceeds Level, so
-                // effective DEF never drops below zero here.
+                // Penetration equals the character's Level, but no more than DEF, so effective
+                // DEF never drops below zero here.
                 if (_TargetData.DEF > Singleton<Character>.Get.Level)
                 {
                     Penetration = Singleton<Character>.Get.Level;
+                }
+                else
+                {
+                    Penetration = _TargetData.DEF;
                 }
                 break;
             case Character.CharacterState.Skill_2:
@@ -55,6 +59,10 @@ public class Weapon_OneHand : Weapon
                 if (_TargetData.DEF > Singleton<Character>.Get.Level)
                 {
                     Penetration = Singleton<Character>.Get.Level;
+                }
+                else
+                {
+                    Penetration = _TargetData.DEF;
                 }
                 break;
 

@@ -61,6 +61,10 @@ public class Weapon_TwoHand : Weapon
                 {
                     Penetration = Singleton<Character>.Get.Level;
                 }
+                else
+                {
+                    Penetration = _TargetData.DEF;
+                }
                 break;
             case Character.CharacterState.Skill_3:
                 SkillMultiple = 2;

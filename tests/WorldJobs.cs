@@ -86,10 +86,16 @@ public class WorldJobs
             (220000, State.Skill_1, 1.5f, 100), (220000, State.Skill_1, 2.5f, 140), (220000, State.Skill_1, 3.5f, 180),
             (220000, State.Skill_2, 0f, 64), (220000, State.Skill_3, 0f, 45)
         };
-        foreach ((int weapon, State state, float charge, int damage) in cases)
+        // At Level 2 the DEF of 2 is no longer above Level, so the Level-based penetration ignores all of it.
+        var levelTwo = new (int, State, float, int)[]
+        {
+            (200000, State.Skill_1, 0f, 40), (200000, State.Skill_3, 0f, 70), (210000, State.Skill_2, 0f, 65)
+        };
+        foreach ((int weapon, State state, float charge, int damage) in System.Linq.Enumerable.Concat(cases, levelTwo))
         {
             Enemy enemy = Fight(weapon);
             Character c = C;
+            c.Level = System.Array.IndexOf(levelTwo, (weapon, state, charge, damage)) < 0 ? 1 : 2;
             enemy.HP = 1000;
             c.chargeStartTime = 0f;
             c.chargeEndTime = charge;
