@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-/// <summary>Issue 2: the character's own jobs from a new game on.</summary>
+/// <summary>The character's own jobs from a new game on.</summary>
 public class CharacterJobs
 {
     [Fact]

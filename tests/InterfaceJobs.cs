@@ -4,7 +4,7 @@ using static Play;
 using State = Character.CharacterState;
 using Button = IngameUI_Manager.PressButtonName;
 
-/// <summary>Issue 3: the interface, driven by keys, buttons and the character's calls.</summary>
+/// <summary>The interface, driven by keys, buttons and the character's calls.</summary>
 public class InterfaceJobs
 {
     private static IngameUI_Manager UI

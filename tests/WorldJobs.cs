@@ -4,7 +4,7 @@ using Xunit;
 using static Play;
 using State = Character.CharacterState;
 
-/// <summary>Issue 4: enemies, hits, arrows, stages and the camp, with hits sent as the engine would.</summary>
+/// <summary>Enemies, hits, arrows, stages and the camp, with hits sent as the engine would.</summary>
 public class WorldJobs
 {
     private static List<Enemy> Enemies()
