@@ -257,8 +257,8 @@ public class Character : Singleton<Character>
         SetVisible_Chick();
         AD_Count = PlayerPrefs.GetInt("Character_AD_Count", 0);
         li_Item.Clear();
-        int @int = PlayerPrefs.GetInt("Character_Item_Count", 0);
-        for (int i = 0; i < @int; i++)
+        int itemCount = PlayerPrefs.GetInt("Character_Item_Count", 0);
+        for (int i = 0; i < itemCount; i++)
         {
             itemSlotData itemSlotData = new itemSlotData
             {
@@ -269,23 +269,22 @@ public class Character : Singleton<Character>
             li_Item.Add(itemSlotData);
         }
         li_Storage.Clear();
-        int int2 = PlayerPrefs.GetInt("Character_Storage_Count", 0);
-        for (int j = 0; j < int2; j++)
+        int storageCount = PlayerPrefs.GetInt("Character_Storage_Count", 0);
+        for (int j = 0; j < storageCount; j++)
         {
-            itemSlotData itemSlotData2 = new itemSlotData
+            itemSlotData itemSlotData = new itemSlotData
             {
                 Key = PlayerPrefs.GetString($"Character_Storage_Key_{j}"),
                 count = PlayerPrefs.GetInt($"Character_Storage_Count_{j}")
             };
-            itemSlotData2.SetTableData();
-            li_Storage.Add(itemSlotData2);
+            itemSlotData.SetTableData();
+            li_Storage.Add(itemSlotData);
         }
         li_Costumizing.Clear();
-        int int3 = PlayerPrefs.GetInt("Character_Costumizing_Count", 0);
-        for (int k = 0; k < int3; k++)
+        int customizingCount = PlayerPrefs.GetInt("Character_Costumizing_Count", 0);
+        for (int k = 0; k < customizingCount; k++)
         {
-            int int4 = PlayerPrefs.GetInt($"Character_Costumizing_{k}");
-            li_Costumizing.Add(int4);
+            li_Costumizing.Add(PlayerPrefs.GetInt($"Character_Costumizing_{k}"));
         }
         // The inventory and storage limits must be set before the starter items are added below,
         // because AddItem checks MaxInventory.
@@ -304,17 +303,17 @@ public class Character : Singleton<Character>
         STA = tableData.maxSta;
         isLive = true;
         isInvincibility = false;
-        int num = 0;
+        int weaponCount = 0;
         for (int l = 0; l < li_Item.Count; l++)
         {
             if (li_Item[l].tableData.itemType == ItemType.Weapon)
             {
-                num++;
+                weaponCount++;
             }
         }
         // A save with no weapon in the inventory, including a first run, receives the starter set.
         // These items are added unequipped.
-        if (num == 0)
+        if (weaponCount == 0)
         {
             AddItem(200000);
             AddItem(210000);
@@ -740,8 +739,7 @@ public class Character : Singleton<Character>
             case ItemType.Weapon:
                 for (int j = 0; j < _count; j++)
                 {
-                    itemSlotData itemSlotData3 = MakeItem(_id);
-                    li_Item.Add(itemSlotData3);
+                    li_Item.Add(MakeItem(_id));
                 }
                 break;
             case ItemType.ETC:
@@ -757,9 +755,9 @@ public class Character : Singleton<Character>
                     }
                     else
                     {
-                        itemSlotData itemSlotData2 = MakeItem(_id);
-                        itemSlotData2.count = _count;
-                        li_Item.Add(itemSlotData2);
+                        itemSlotData newItem = MakeItem(_id);
+                        newItem.count = _count;
+                        li_Item.Add(newItem);
                     }
                     Singleton<IngameUI_Manager>.Get.SetAutoQuickSlot(item.itemType);
                     break;
@@ -781,8 +779,7 @@ public class Character : Singleton<Character>
         {
             // The key is "<id>_<0..99999>". A new random suffix is drawn until no key in li_Item
             // matches; storage keys are not checked.
-            int num = Random.Range(0, 100000);
-            res.Key = $"{_id}_{num}";
+            res.Key = $"{_id}_{Random.Range(0, 100000)}";
             if (li_Item.Find((itemSlotData r) => r.Key == res.Key) == null)
             {
                 break;
@@ -935,8 +932,7 @@ public class Character : Singleton<Character>
 
     public List<itemSlotData> CheckHaveItem_Inventory(ItemType _Type)
     {
-        List<itemSlotData> list = li_Item.FindAll((itemSlotData r) => r.tableData.itemType == _Type);
-        return list;
+        return li_Item.FindAll((itemSlotData r) => r.tableData.itemType == _Type);
     }
 
     public bool CheckHaveItem_Inventory(int _id, int _count = 0)
@@ -1117,8 +1113,8 @@ public class Character : Singleton<Character>
                 }
             case ItemType.HP_Potion:
                 {
-                    Table_Manager.UseItem useItem2 = Singleton<Table_Manager>.Get.li_UseItem.Find((Table_Manager.UseItem r) => r.id == _data.tableData.id);
-                    Heal_HP(int.Parse(useItem2.value));
+                    Table_Manager.UseItem useItem = Singleton<Table_Manager>.Get.li_UseItem.Find((Table_Manager.UseItem r) => r.id == _data.tableData.id);
+                    Heal_HP(int.Parse(useItem.value));
                     break;
                 }
             case ItemType.STA_Potion:
@@ -1154,34 +1150,33 @@ public class Character : Singleton<Character>
         }
         for (int j = 0; j < _count; j++)
         {
-            int num = -1;
-            int num2 = Random.Range(0, 10000);
-            int num3 = 0;
-            int num4 = 300 * CampData().alchemyLevel;
-            float num5 = (float)num4 / (float)(alchemyData.li_GetItem_ID.Count - 1);
-            int b = (int)Mathf.Round(num5);
+            int getItemID = -1;
+            int roll = Random.Range(0, 10000);
+            int chanceSum = 0;
+            int campBonus = 300 * CampData().alchemyLevel;
+            int bonusShare = (int)Mathf.Round((float)campBonus / (alchemyData.li_GetItem_ID.Count - 1));
             for (int k = 0; k < alchemyData.li_GetItem_ID.Count; k++)
             {
                 // The roll is 0..9999 against cumulative chances. The first outcome loses 300 *
                 // alchemyLevel, and that amount is spread evenly over the other outcomes. Example:
                 // alchemyLevel 2 with four outcomes takes 600 from the first and adds 200 to each
                 // of the other three.
-                num3 = ((k != 0) ? (num3 + (alchemyData.li_GetItem_Chance[k] + b)) : (num3 + (alchemyData.li_GetItem_Chance[k] - num4)));
-                if (num2 < num3)
+                chanceSum = ((k != 0) ? (chanceSum + (alchemyData.li_GetItem_Chance[k] + bonusShare)) : (chanceSum + (alchemyData.li_GetItem_Chance[k] - campBonus)));
+                if (roll < chanceSum)
                 {
-                    num = alchemyData.li_GetItem_ID[k];
+                    getItemID = alchemyData.li_GetItem_ID[k];
                     break;
                 }
             }
             // When the roll falls past the cumulative total, nothing is granted for that unit and
             // the loop moves to the next one. The materials were already removed above.
-            if (num == -1)
+            if (getItemID == -1)
             {
                 Debug.LogError("테이블에 헤어 확률 합이 10000이 아닌듯");
                 continue;
             }
-            AddItem(num);
-            list.Add(num);
+            AddItem(getItemID);
+            list.Add(getItemID);
         }
         Singleton<Popup_Manager>.Get.Ingame.Refresh();
         Singleton<IngameUI_Manager>.Get.SetAutoQuickSlot(ItemType.HP_Potion);
@@ -1307,17 +1302,17 @@ public class Character : Singleton<Character>
     private void StoreExtend_CampLevel()
     {
         // Only growth is sent to the UI. A level with a smaller size only lowers the limit.
-        int num = Singleton<Table_Manager>.Get.li_CampData[CampLevel].storeSize - MaxStorage;
+        int addStorage = Singleton<Table_Manager>.Get.li_CampData[CampLevel].storeSize - MaxStorage;
         MaxStorage = Singleton<Table_Manager>.Get.li_CampData[CampLevel].storeSize;
-        if (num > 0)
+        if (addStorage > 0)
         {
-            Singleton<Popup_Manager>.Get.Ingame.AddStorage(num);
+            Singleton<Popup_Manager>.Get.Ingame.AddStorage(addStorage);
         }
-        int num2 = Singleton<Table_Manager>.Get.li_CampData[CampLevel].invenSize - MaxInventory;
+        int addInventory = Singleton<Table_Manager>.Get.li_CampData[CampLevel].invenSize - MaxInventory;
         MaxInventory = Singleton<Table_Manager>.Get.li_CampData[CampLevel].invenSize;
-        if (num2 > 0)
+        if (addInventory > 0)
         {
-            Singleton<Popup_Manager>.Get.Ingame.AddInventory(num2);
+            Singleton<Popup_Manager>.Get.Ingame.AddInventory(addInventory);
         }
     }
 
@@ -1329,13 +1324,13 @@ public class Character : Singleton<Character>
 
     public int AdditionalATK()
     {
-        int num = tableData.ATK;
-        num += GetEquipmentATK(equip_Armor);
-        num += GetEquipmentATK(equip_Arm);
-        num += GetEquipmentATK(equip_Hand);
-        num += GetEquipmentATK(equip_Leg);
-        num += GetEquipmentATK(equip_Foot);
-        return num + GetEquipmentATK(equip_Helm);
+        int atk = tableData.ATK;
+        atk += GetEquipmentATK(equip_Armor);
+        atk += GetEquipmentATK(equip_Arm);
+        atk += GetEquipmentATK(equip_Hand);
+        atk += GetEquipmentATK(equip_Leg);
+        atk += GetEquipmentATK(equip_Foot);
+        return atk + GetEquipmentATK(equip_Helm);
     }
 
     private int GetEquipmentATK(Table_Manager.EquipmentData _data)
@@ -1349,14 +1344,14 @@ public class Character : Singleton<Character>
 
     public int AdditionalDEF()
     {
-        int num = tableData.DEF;
-        num += GetEquipmentDEF(equip_Armor);
-        num += GetEquipmentDEF(equip_Arm);
-        num += GetEquipmentDEF(equip_Hand);
-        num += GetEquipmentDEF(equip_Leg);
-        num += GetEquipmentDEF(equip_Foot);
-        num += GetEquipmentDEF(equip_Helm);
-        return num + GetEquipmentDEF(equip_Weapon);
+        int def = tableData.DEF;
+        def += GetEquipmentDEF(equip_Armor);
+        def += GetEquipmentDEF(equip_Arm);
+        def += GetEquipmentDEF(equip_Hand);
+        def += GetEquipmentDEF(equip_Leg);
+        def += GetEquipmentDEF(equip_Foot);
+        def += GetEquipmentDEF(equip_Helm);
+        return def + GetEquipmentDEF(equip_Weapon);
     }
 
     private int GetEquipmentDEF(Table_Manager.EquipmentData _data)
@@ -1413,31 +1408,31 @@ public class Character : Singleton<Character>
         }
         _Dmg.Type = DamagedType.Player;
         // Blocking is only possible with a one-hand weapon, and only when the pivot's rotation
-        // differs from the source's rotation, which is treated as facing it. num is a chance out
-        // of 10000, so 3500 blocks 35% of hits.
+        // differs from the source's rotation, which is treated as facing it. blockChance is out of
+        // 10000, so 3500 blocks 35% of hits.
         if (currentWeaponType == WeaponType.OneHand && RotationPivot.rotation != _source.rotation)
         {
-            int num = 2000;
+            int blockChance = 2000;
             switch (currentState)
             {
                 case CharacterState.Attack:
-                    num = 3500;
+                    blockChance = 3500;
                     break;
                 case CharacterState.Skill_1:
-                    num = 2000;
+                    blockChance = 2000;
                     break;
                 case CharacterState.Skill_2:
-                    num = ((!isGuardMode) ? 2000 : 10000);
+                    blockChance = ((!isGuardMode) ? 2000 : 10000);
                     break;
                 case CharacterState.Skill_3:
-                    num = 7000;
+                    blockChance = 7000;
                     break;
             }
             // During Skill_2 a block needs more than 5 STA and costs 5. In guard mode the chance
             // is 10000, so every hit is blocked while stamina lasts.
             if (currentState == CharacterState.Skill_2)
             {
-                if (STA > 5 && Random.Range(0, 10000) < num)
+                if (STA > 5 && Random.Range(0, 10000) < blockChance)
                 {
                     STA -= 5;
                     Singleton<Sound_Manager>.Get.PlayEffect("Effect_Block");
@@ -1446,7 +1441,7 @@ public class Character : Singleton<Character>
                     _Dmg.Dmg = -1;
                 }
             }
-            else if (Random.Range(0, 10000) < num)
+            else if (Random.Range(0, 10000) < blockChance)
             {
                 Singleton<Sound_Manager>.Get.PlayEffect("Effect_Block");
                 _Dmg.Dmg = -1;
@@ -1543,8 +1538,8 @@ public class Character : Singleton<Character>
     public void Heal_Pecent(float _value)
     {
         // _value is a percentage of maxHp. Example: maxHp 250 at 10 restores 25, capped at maxHp.
-        float num = tableData.maxHp * (_value / 100f);
-        HP += (int)num;
+        float heal = tableData.maxHp * (_value / 100f);
+        HP += (int)heal;
         if (tableData.maxHp < HP)
         {
             HP = tableData.maxHp;
@@ -1923,13 +1918,13 @@ public class Character : Singleton<Character>
     /// </summary>
     private void CheckUseSkill(CharacterState _changeState, bool _isUseCharge = false)
     {
-        int num = (int)(_changeState - 3);
-        if (STA < TM.li_SkillData[(int)currentWeaponType].li_Cost[num])
+        int costIndex = (int)(_changeState - 3);
+        if (STA < TM.li_SkillData[(int)currentWeaponType].li_Cost[costIndex])
         {
             noticeSay.Show(LM.DATA[15], isBlink: true, 2f);
             return;
         }
-        STA -= TM.li_SkillData[(int)currentWeaponType].li_Cost[num];
+        STA -= TM.li_SkillData[(int)currentWeaponType].li_Cost[costIndex];
         RefreshPlates();
         ChangeState(_changeState);
         if (_isUseCharge)
@@ -2371,10 +2366,10 @@ public class Character : Singleton<Character>
                 {
                     case CharacterState.Skill_1:
                         {
-                            float num = chargeEndTime - chargeStartTime;
+                            float chargeTime = chargeEndTime - chargeStartTime;
                             // The quake effect spawns only when the charge was held for more than
                             // 2 s.
-                            if (num > 2f)
+                            if (chargeTime > 2f)
                             {
                                 Object.Instantiate(go_BashQuakeEffect, RotationPivot);
                             }
