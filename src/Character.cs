@@ -442,7 +442,7 @@ public class Character : Singleton<Character>
         topStatUI.SetHP(HP, tableData.maxHp);
         topStatUI.SetSTA(STA, tableData.maxSta);
         // The blood overlay uses the fraction of HP lost. Example: maxHp 200 and HP 50 gives 0.75.
-        Singleton<SceneEffect>.Get.SetBlood((float)(tableData.maxHp - HP) / (float)tableData.maxHp);
+        Singleton<SceneEffect>.Get.SetBlood((float)(tableData.maxHp - HP) / tableData.maxHp);
     }
 
     private void Update()
@@ -1687,7 +1687,7 @@ public class Character : Singleton<Character>
 
     public void SetTrail(bool _isOn)
     {
-        if ((bool)equip_Weapon)
+        if (equip_Weapon)
         {
             equip_Weapon.SetTrailRender(_isOn);
         }
@@ -1911,14 +1911,13 @@ public class Character : Singleton<Character>
     }
 
     /// <summary>
-    /// Skill states map to li_Cost slots by their enum position. Idle=0, Move=1, Attack=2,
-    /// Skill_1=3, so Skill_1..Skill_3 become 0..2. Reordering CharacterState breaks this, and so
-    /// does inserting a value before Skill_1. li_SkillData is indexed by the WeaponType value in
-    /// the same way.
+    /// Skill states map to li_Cost slots by their distance from Skill_1, so Skill_1..Skill_3
+    /// become 0..2. They must stay in that order, one after another, in CharacterState.
+    /// li_SkillData is indexed by the WeaponType value in the same way.
     /// </summary>
     private void CheckUseSkill(CharacterState _changeState, bool _isUseCharge = false)
     {
-        int costIndex = (int)(_changeState - 3);
+        int costIndex = _changeState - CharacterState.Skill_1;
         if (STA < TM.li_SkillData[(int)currentWeaponType].li_Cost[costIndex])
         {
             noticeSay.Show(LM.DATA[15], isBlink: true, 2f);

@@ -44,6 +44,6 @@ public class DefenceObject : MonoBehaviour
 
     private void RefreshHP()
     {
-        sp_HP.fillAmount = (float)HP / (float)maxHP;
+        sp_HP.fillAmount = (float)HP / maxHP;
     }
 }

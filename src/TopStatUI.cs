@@ -53,7 +53,7 @@ public class TopStatUI : MonoBehaviour
 
     private void SetBar(UISprite _bar, UILabel _label, int _value, int _max)
     {
-        _bar.fillAmount = (float)_value / (float)_max;
+        _bar.fillAmount = (float)_value / _max;
         _label.text = $"{_value}/{_max}";
     }
 

@@ -78,8 +78,8 @@ public class Weapon_Bow : Weapon
         damage = (damage * 10) / (10 + (_TargetData.DEF - Penetration));
         damage *= SkillMultiple;
 
-        // The critical roll comes from the weapon in slot 2 of li_Weapon.
-        bool isCritcal = Singleton<Character>.Get.li_Weapon[2].CalcCritical();
+        // The critical roll comes from the bow's chance.
+        bool isCritcal = Singleton<Character>.Get.li_Weapon[(int)WeaponType.Bow].CalcCritical();
 
         if (isCritcal)
         {

@@ -71,8 +71,8 @@ public class Weapon_OneHand : Weapon
         damage = (damage * 10) / (10 + (_TargetData.DEF - Penetration));
         damage *= SkillMultiple;
 
-        // The critical roll uses the weapon in slot 0.
-        bool isCritcal = Singleton<Character>.Get.li_Weapon[0].CalcCritical();
+        // The critical roll uses the one-hand weapon's chance.
+        bool isCritcal = Singleton<Character>.Get.li_Weapon[(int)WeaponType.OneHand].CalcCritical();
 
         if (isCritcal)
         {

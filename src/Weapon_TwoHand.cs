@@ -76,8 +76,8 @@ public class Weapon_TwoHand : Weapon
         damage = (damage * 10) / (10 + (_TargetData.DEF - Penetration));
         damage *= SkillMultiple;
 
-        // The critical roll uses slot 1.
-        bool isCritcal = Singleton<Character>.Get.li_Weapon[1].CalcCritical();
+        // The critical roll uses the two-hand weapon's chance.
+        bool isCritcal = Singleton<Character>.Get.li_Weapon[(int)WeaponType.TwoHand].CalcCritical();
 
         if (isCritcal)
         {
