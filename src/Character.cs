@@ -1505,12 +1505,12 @@ public class Character : Singleton<Character>
     public void SetCharacterPosition(int _dir)
     {
         // _dir scales a fixed offset. Example: -1 places the character at x -580.
-        base.transform.localPosition = new Vector3(_dir * 580, -105f, 0f);
+        transform.localPosition = new Vector3(_dir * 580, -105f, 0f);
     }
 
     public void MoveCharacterPosition(int _dirX)
     {
-        base.transform.localPosition = new Vector3(_dirX, -105f, 0f);
+        transform.localPosition = new Vector3(_dirX, -105f, 0f);
     }
 
     public void Death()
@@ -1556,7 +1556,7 @@ public class Character : Singleton<Character>
         }
         if (_isEffect)
         {
-            Singleton<ObjectPool_Manager>.Get.ShowHeal(base.transform);
+            Singleton<ObjectPool_Manager>.Get.ShowHeal(transform);
         }
         RefreshPlates();
     }
@@ -1570,7 +1570,7 @@ public class Character : Singleton<Character>
         }
         if (_isEffect)
         {
-            Singleton<ObjectPool_Manager>.Get.ShowSTA(base.transform);
+            Singleton<ObjectPool_Manager>.Get.ShowSTA(transform);
         }
         RefreshPlates();
     }
@@ -1938,13 +1938,13 @@ public class Character : Singleton<Character>
         {
             RotationPivot.localScale = Vector3.one;
             RotationPivot.localRotation = Quaternion.Euler(new Vector3(0f, 180f, 0f));
-            base.transform.Translate(Speed * Time.deltaTime, 0f, 0f);
+            transform.Translate(Speed * Time.deltaTime, 0f, 0f);
         }
         else if (Singleton<IngameUI_Manager>.Get.joyStick.MoveJoystick() == ButtonDirection.LEFT || Input.GetKey(KeyCode.LeftArrow))
         {
             RotationPivot.localScale = new Vector3(1f, 1f, -1f);
             RotationPivot.localRotation = Quaternion.identity;
-            base.transform.Translate(0f - Speed * Time.deltaTime, 0f, 0f);
+            transform.Translate(-Speed * Time.deltaTime, 0f, 0f);
         }
     }
 
@@ -2151,11 +2151,11 @@ public class Character : Singleton<Character>
     {
         if (RotationPivot.rotation.eulerAngles.y == 180f)
         {
-            base.transform.Translate(Speed * 1f * Time.deltaTime, 0f, 0f);
+            transform.Translate(Speed * 1f * Time.deltaTime, 0f, 0f);
         }
         else
         {
-            base.transform.Translate((0f - Speed) * 1f * Time.deltaTime, 0f, 0f);
+            transform.Translate(-Speed * 1f * Time.deltaTime, 0f, 0f);
         }
     }
 
@@ -2279,11 +2279,11 @@ public class Character : Singleton<Character>
     {
         if (RotationPivot.rotation.eulerAngles.y == 180f)
         {
-            base.transform.Translate(Speed * 1.5f * Time.deltaTime, 0f, 0f);
+            transform.Translate(Speed * 1.5f * Time.deltaTime, 0f, 0f);
         }
         else
         {
-            base.transform.Translate((0f - Speed) * 1.5f * Time.deltaTime, 0f, 0f);
+            transform.Translate(-Speed * 1.5f * Time.deltaTime, 0f, 0f);
         }
     }
 
@@ -2332,22 +2332,22 @@ public class Character : Singleton<Character>
         {
             if (RotationPivot.rotation.eulerAngles.y == 180f)
             {
-                base.transform.Translate((0f - Speed) * Time.deltaTime, 0f, 0f);
+                transform.Translate(-Speed * Time.deltaTime, 0f, 0f);
             }
             else
             {
-                base.transform.Translate(Speed * Time.deltaTime, 0f, 0f);
+                transform.Translate(Speed * Time.deltaTime, 0f, 0f);
             }
         }
         else if (anim["Bow_Skill_2"].time <= FrameToSecond(70f))
         {
             if (RotationPivot.rotation.eulerAngles.y == 180f)
             {
-                base.transform.Translate((0f - Speed) * 0.75f * Time.deltaTime, 0f, 0f);
+                transform.Translate(-Speed * 0.75f * Time.deltaTime, 0f, 0f);
             }
             else
             {
-                base.transform.Translate(Speed * 0.75f * Time.deltaTime, 0f, 0f);
+                transform.Translate(Speed * 0.75f * Time.deltaTime, 0f, 0f);
             }
         }
     }
@@ -2405,11 +2405,11 @@ public class Character : Singleton<Character>
     {
         if (RotationPivot.rotation.eulerAngles.y == 180f)
         {
-            base.transform.Translate(Speed * _speed * Time.deltaTime, 0f, 0f);
+            transform.Translate(Speed * _speed * Time.deltaTime, 0f, 0f);
         }
         else
         {
-            base.transform.Translate((0f - Speed) * _speed * Time.deltaTime, 0f, 0f);
+            transform.Translate(-Speed * _speed * Time.deltaTime, 0f, 0f);
         }
     }
 }

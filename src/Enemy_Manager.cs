@@ -31,7 +31,7 @@ public class Enemy_Manager : Singleton<Enemy_Manager>
             Enemy enemy = new GameObject($"Enemy_{enemyData.id}").AddComponent<Enemy>();
             enemy.transform.SetParent(transform);
             // They come from the right and the left in turn.
-            enemy.transform.position = target.position + new Vector3((i % 2 == 0) ? createDistance : (0f - createDistance), 0f, 0f);
+            enemy.transform.position = target.position + new Vector3((i % 2 == 0) ? createDistance : -createDistance, 0f, 0f);
             enemy.Init(enemyData, target);
             li_Enemy.Add(enemy);
         }
