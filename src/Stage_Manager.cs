@@ -99,10 +99,10 @@ public class Stage_Manager : Singleton<Stage_Manager>
         {
             // Replay gold is 50 per block of five stage IDs, at least 50, e.g. stage 3 pays 50 and
             // stage 12 pays 100.
-            int type = Singleton<Map_Manager>.Get.GetCurrentMapData().stageID / 5;
-            if (type == 0)
-                type = 1;
-            int value = type * 50;
+            int blocks = Singleton<Map_Manager>.Get.GetCurrentMapData().stageID / 5;
+            if (blocks == 0)
+                blocks = 1;
+            int value = blocks * 50;
             Singleton<Character>.Get.AddGold(value);
             Singleton<Popup_Manager>.Get.StageResult.Show(false, value);
         }
