@@ -468,31 +468,31 @@ public class Character : Singleton<Character>
         {
             case EquipType.Armor:
                 equip_Armor = null;
-                dic_Equipment["Equip_Armor"].gameObject.SetActive(value: false);
+                dic_Equipment["Equip_Armor"].gameObject.SetActive(false);
                 break;
             case EquipType.Arm:
                 equip_Arm = null;
-                dic_Equipment["Equip_LeftArm"].gameObject.SetActive(value: false);
-                dic_Equipment["Equip_RightArm"].gameObject.SetActive(value: false);
+                dic_Equipment["Equip_LeftArm"].gameObject.SetActive(false);
+                dic_Equipment["Equip_RightArm"].gameObject.SetActive(false);
                 break;
             case EquipType.Hand:
                 equip_Hand = null;
-                dic_Equipment["Equip_LeftHand"].gameObject.SetActive(value: false);
-                dic_Equipment["Equip_RightHand"].gameObject.SetActive(value: false);
+                dic_Equipment["Equip_LeftHand"].gameObject.SetActive(false);
+                dic_Equipment["Equip_RightHand"].gameObject.SetActive(false);
                 break;
             case EquipType.Leg:
                 equip_Leg = null;
-                dic_Equipment["Equip_LeftLeg"].gameObject.SetActive(value: false);
-                dic_Equipment["Equip_RightLeg"].gameObject.SetActive(value: false);
+                dic_Equipment["Equip_LeftLeg"].gameObject.SetActive(false);
+                dic_Equipment["Equip_RightLeg"].gameObject.SetActive(false);
                 break;
             case EquipType.Foot:
                 equip_Foot = null;
-                dic_Equipment["Equip_LeftFoot"].gameObject.SetActive(value: false);
-                dic_Equipment["Equip_RightFoot"].gameObject.SetActive(value: false);
+                dic_Equipment["Equip_LeftFoot"].gameObject.SetActive(false);
+                dic_Equipment["Equip_RightFoot"].gameObject.SetActive(false);
                 break;
             case EquipType.Helm:
                 equip_Helm = null;
-                dic_Equipment["Equip_Helm"].gameObject.SetActive(value: false);
+                dic_Equipment["Equip_Helm"].gameObject.SetActive(false);
                 sp_Hair.maskInteraction = SpriteMaskInteraction.None;
                 break;
             default:
@@ -531,34 +531,34 @@ public class Character : Singleton<Character>
         {
             case EquipType.Armor:
                 equip_Armor = equipmentData;
-                dic_Equipment["Equip_Armor"].gameObject.SetActive(value: true);
+                dic_Equipment["Equip_Armor"].gameObject.SetActive(true);
                 dic_Equipment["Equip_Armor"].sprite = SM.GetSprite_Equip(equipmentData.spriteName);
                 break;
             case EquipType.Arm:
                 equip_Arm = equipmentData;
-                dic_Equipment["Equip_LeftArm"].gameObject.SetActive(value: true);
-                dic_Equipment["Equip_RightArm"].gameObject.SetActive(value: true);
+                dic_Equipment["Equip_LeftArm"].gameObject.SetActive(true);
+                dic_Equipment["Equip_RightArm"].gameObject.SetActive(true);
                 dic_Equipment["Equip_LeftArm"].sprite = SM.GetSprite_Equip(equipmentData.spriteName);
                 dic_Equipment["Equip_RightArm"].sprite = SM.GetSprite_Equip(equipmentData.spriteName);
                 break;
             case EquipType.Hand:
                 equip_Hand = equipmentData;
-                dic_Equipment["Equip_LeftHand"].gameObject.SetActive(value: true);
-                dic_Equipment["Equip_RightHand"].gameObject.SetActive(value: true);
+                dic_Equipment["Equip_LeftHand"].gameObject.SetActive(true);
+                dic_Equipment["Equip_RightHand"].gameObject.SetActive(true);
                 dic_Equipment["Equip_LeftHand"].sprite = SM.GetSprite_Equip(equipmentData.spriteName);
                 dic_Equipment["Equip_RightHand"].sprite = SM.GetSprite_Equip(equipmentData.spriteName);
                 break;
             case EquipType.Leg:
                 equip_Leg = equipmentData;
-                dic_Equipment["Equip_LeftLeg"].gameObject.SetActive(value: true);
-                dic_Equipment["Equip_RightLeg"].gameObject.SetActive(value: true);
+                dic_Equipment["Equip_LeftLeg"].gameObject.SetActive(true);
+                dic_Equipment["Equip_RightLeg"].gameObject.SetActive(true);
                 dic_Equipment["Equip_LeftLeg"].sprite = SM.GetSprite_Equip(equipmentData.spriteName);
                 dic_Equipment["Equip_RightLeg"].sprite = SM.GetSprite_Equip(equipmentData.spriteName);
                 break;
             case EquipType.Foot:
                 equip_Foot = equipmentData;
-                dic_Equipment["Equip_LeftFoot"].gameObject.SetActive(value: true);
-                dic_Equipment["Equip_RightFoot"].gameObject.SetActive(value: true);
+                dic_Equipment["Equip_LeftFoot"].gameObject.SetActive(true);
+                dic_Equipment["Equip_RightFoot"].gameObject.SetActive(true);
                 dic_Equipment["Equip_LeftFoot"].sprite = SM.GetSprite_Equip(equipmentData.spriteName);
                 dic_Equipment["Equip_RightFoot"].sprite = SM.GetSprite_Equip(equipmentData.spriteName);
                 break;
@@ -568,14 +568,14 @@ public class Character : Singleton<Character>
                 // later through SetVisible_Helm shows the right piece.
                 if (Visible_Helm == 1)
                 {
-                    dic_Equipment["Equip_Helm"].gameObject.SetActive(value: true);
+                    dic_Equipment["Equip_Helm"].gameObject.SetActive(true);
                     dic_Equipment["Equip_Helm"].sprite = SM.GetSprite_Equip(equipmentData.spriteName);
                     Helm_Mask.sprite = dic_Equipment["Equip_Helm"].sprite;
                     sp_Hair.maskInteraction = SpriteMaskInteraction.VisibleInsideMask;
                 }
                 else
                 {
-                    dic_Equipment["Equip_Helm"].gameObject.SetActive(value: false);
+                    dic_Equipment["Equip_Helm"].gameObject.SetActive(false);
                     sp_Hair.maskInteraction = SpriteMaskInteraction.None;
                     dic_Equipment["Equip_Helm"].sprite = SM.GetSprite_Equip(equipmentData.spriteName);
                     Helm_Mask.sprite = dic_Equipment["Equip_Helm"].sprite;
@@ -602,13 +602,13 @@ public class Character : Singleton<Character>
         {
             if (equip_Helm != null)
             {
-                dic_Equipment["Equip_Helm"].gameObject.SetActive(value: true);
+                dic_Equipment["Equip_Helm"].gameObject.SetActive(true);
                 sp_Hair.maskInteraction = SpriteMaskInteraction.VisibleInsideMask;
             }
         }
         else
         {
-            dic_Equipment["Equip_Helm"].gameObject.SetActive(value: false);
+            dic_Equipment["Equip_Helm"].gameObject.SetActive(false);
             sp_Hair.maskInteraction = SpriteMaskInteraction.None;
         }
     }
@@ -1697,7 +1697,7 @@ public class Character : Singleton<Character>
     {
         chargeStartTime = RealTime.time;
         sp_Charge.fillAmount = 0f;
-        sp_Charge.gameObject.SetActive(value: true);
+        sp_Charge.gameObject.SetActive(true);
         if (currentWeaponType == WeaponType.TwoHand)
         {
             Singleton<Sound_Manager>.Get.PlayEffect("Effect_TwoHand_Charge", isLoop: true);
@@ -1719,7 +1719,7 @@ public class Character : Singleton<Character>
     {
         chargeEndTime = RealTime.time;
         sp_Charge.fillAmount = 0f;
-        sp_Charge.gameObject.SetActive(value: false);
+        sp_Charge.gameObject.SetActive(false);
         if (currentWeaponType == WeaponType.TwoHand)
         {
             Singleton<Sound_Manager>.Get.StopEffect("Effect_TwoHand_Charge");
